@@ -26,6 +26,16 @@ namespace UnityEngine
             Engine.Destroy(obj);
         }
 
+        public static T FindObjectOfType<T>() where T : Object
+        {
+            return FindObjectsOfType<T>().FirstOrDefault();
+        }
+
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<T>()).ToArray();
+        }
+
         private static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o.destroyed;
