@@ -23,8 +23,8 @@ public class AudioManager : MonoBehaviour
     public UnityEvent<float> onMusicVolumeMultiplierChanged;
     public UnityEvent<float> onSFXVolumeMultiplierChanged;
     public float baseMusicVolume { get; set; } = 1.0f;
-    private float _musicVolumeMultiplier;
-    private float _SFXVolumeMultiplier;
+    private float _musicVolumeMultiplier = 1f;
+    private float _SFXVolumeMultiplier = 1f;
     private float _pauseMenuVolumeMultiplier = 1f;
     /// <summary>
     /// Every channel here is re-volumed whenever either multiplier changes; channels removed from
