@@ -3,23 +3,9 @@ using Xunit;
 
 public class AudioTests : SceneTest
 {
-    private readonly AudioManager _manager;
+    private readonly AudioManager _manager = BuildAudioManager();
     private readonly AudioClip _theme = Clip("Theme", 10);
     private readonly AudioClip _battle = Clip("Battle", 10);
-
-    public AudioTests()
-    {
-        var root = Inactive("AudioManager");
-        _manager = root.AddComponent<AudioManager>();
-        foreach (var player in new[] { "_musicPlayer", "_crossFadeMusicPlayer", "_soundPlayer", "_dialoguePlayer" })
-            Set(_manager, player, Inactive(player, root.transform).AddComponent<AudioSource>());
-        root.SetActive(true);
-    }
-
-    private static AudioClip Clip(string name, float seconds)
-    {
-        return AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
-    }
 
     [Fact]
     public void ChangeMusicPlaysRestartsAndCrossFades()

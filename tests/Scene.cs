@@ -26,6 +26,24 @@ public abstract class SceneTest
     }
 
     /// <summary>
+    /// An AudioManager with its four players, as a scene sets them.
+    /// </summary>
+    protected static AudioManager BuildAudioManager()
+    {
+        var root = Inactive("AudioManager");
+        var manager = root.AddComponent<AudioManager>();
+        foreach (var player in new[] { "_musicPlayer", "_crossFadeMusicPlayer", "_soundPlayer", "_dialoguePlayer" })
+            Set(manager, player, Inactive(player, root.transform).AddComponent<AudioSource>());
+        root.SetActive(true);
+        return manager;
+    }
+
+    protected static AudioClip Clip(string name, float seconds)
+    {
+        return AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
+    }
+
+    /// <summary>
     /// Unity's == on vectors: equal within a small distance.
     /// </summary>
     protected static void Near(Vector3 expected, Vector3 actual)
