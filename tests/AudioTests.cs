@@ -3,9 +3,14 @@ using Xunit;
 
 public class AudioTests : SceneTest
 {
-    private readonly AudioManager _manager = BuildAudioManager();
+    private readonly AudioManager _manager;
     private readonly AudioClip _theme = Clip("Theme", 10);
     private readonly AudioClip _battle = Clip("Battle", 10);
+
+    public AudioTests()
+    {
+        _manager = BuildAudioManager();
+    }
 
     [Fact]
     public void ChangeMusicPlaysRestartsAndCrossFades()

@@ -8,12 +8,17 @@ using Zenject;
 
 public class MenuTests : SceneTest
 {
-    private readonly AudioManager _audio = BuildAudioManager();
+    private readonly AudioManager _audio;
     private readonly AudioClip _scroll = Clip("Scroll", 1);
     private readonly AudioClip _activation = Clip("Activation", 1);
     private readonly InputDevice _keyboard = new InputDevice("Keyboard");
     private MenuList _list;
     private int _scrolls;
+
+    public MenuTests()
+    {
+        _audio = BuildAudioManager();
+    }
 
     /// <summary>
     /// A test item that can be held activated and refuses gamepad activation.
