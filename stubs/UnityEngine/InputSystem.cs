@@ -7,13 +7,6 @@ namespace UnityEngine.InputSystem
         private int _performedFrame = -1;
         private int _releasedFrame = -1;
 
-        public string name { get; }
-
-        public InputAction(string name = null)
-        {
-            this.name = name;
-        }
-
         /// <summary>
         /// Stand-in: the control was actuated this frame.
         /// </summary>

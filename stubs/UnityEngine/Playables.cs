@@ -121,7 +121,6 @@ namespace UnityEngine.Playables
     public struct PlayableBinding
     {
         public Object sourceObject { get; set; }
-        public string streamName { get; set; }
     }
 
     public abstract class PlayableAsset : ScriptableObject

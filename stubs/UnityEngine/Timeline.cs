@@ -11,12 +11,8 @@ namespace UnityEngine.Timeline
     public enum ClipCaps
     {
         None = 0,
-        Looping = 1,
-        Extrapolation = 2,
-        ClipIn = 4,
         SpeedMultiplier = 8,
         Blending = 16,
-        All = 31,
     }
 
     public interface ITimelineClipAsset
@@ -36,16 +32,16 @@ namespace UnityEngine.Timeline
     {
         private readonly List<TrackAsset> _tracks = new List<TrackAsset>();
 
-        public T CreateTrack<T>(string name = null) where T : TrackAsset, new()
+        public T CreateTrack<T>() where T : TrackAsset, new()
         {
-            var track = new T { name = name ?? typeof(T).Name };
+            var track = new T();
             _tracks.Add(track);
             return track;
         }
 
         public IEnumerable<TrackAsset> GetRootTracks() => _tracks;
 
-        public override IEnumerable<PlayableBinding> outputs => _tracks.Select(t => new PlayableBinding { sourceObject = t, streamName = t.name });
+        public override IEnumerable<PlayableBinding> outputs => _tracks.Select(t => new PlayableBinding { sourceObject = t });
 
         /// <summary>
         /// The director builds the timeline's graph itself.

@@ -96,11 +96,6 @@ namespace UnityEngine
             }
         }
 
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
-
         public int GetSiblingIndex()
         {
             return _parent == null ? 0 : _parent.children.IndexOf(this);

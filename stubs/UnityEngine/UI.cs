@@ -35,8 +35,6 @@ namespace UnityEngine.UI
 
         private float _value;
 
-        public float minValue { get; set; } = 0;
-        public float maxValue { get; set; } = 1;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
         public float value
@@ -53,7 +51,7 @@ namespace UnityEngine.UI
 
         public void SetValueWithoutNotify(float input)
         {
-            _value = Mathf.Clamp(input, minValue, maxValue);
+            _value = Mathf.Clamp(input, 0, 1);
         }
     }
 
