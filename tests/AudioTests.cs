@@ -96,6 +96,7 @@ public class AudioTests : SceneTest
     [Fact]
     public void SoundEffectsAndChannels()
     {
+        _manager.ChangeMusic(_theme);
         _manager.PlaySoundOneShot(_battle);
         Assert.Equal((_battle, 0.7f), _manager.soundPlayer.oneShots[0]);
 
@@ -124,5 +125,6 @@ public class AudioTests : SceneTest
         _manager.DestroyChannel(playing);
         _manager.ClearAllSoundsAndMusic();
         Assert.Empty(_manager.channels);
+        Assert.Equal((null, false), (_manager.currentMusic, _manager.musicPlayer.isPlaying));
     }
 }

@@ -182,7 +182,7 @@ public class DialogTests : SceneTest
         Assert.Equal((0f, "hidden"), (group.alpha, events.Last()));
 
         fadeable.Show(0);
-        fadeable.Hide(0);
-        Assert.Equal(new[] { "show", "hide", "hidden" }, events.Skip(4));
+        fadeable.Hide(0, () => events.Add("done"));
+        Assert.Equal(new[] { "show", "hide", "done", "hidden" }, events.Skip(4));
     }
 }
