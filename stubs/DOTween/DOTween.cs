@@ -45,7 +45,6 @@ namespace DG.Tweening
             if (!active)
                 return;
             Startup();
-            _elapsed = duration;
             Finish();
         }
 

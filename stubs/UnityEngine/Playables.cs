@@ -170,7 +170,7 @@ namespace UnityEngine.Playables
     {
         private readonly Dictionary<Object, Object> _bindings = new Dictionary<Object, Object>();
         private readonly Dictionary<string, Object> _references = new Dictionary<string, Object>();
-        private readonly List<(TrackAsset track, Playable mixer)> _mixers = new List<(TrackAsset, Playable)>();
+        private readonly List<(TrackAsset track, List<TimelineClip> clips, Playable mixer)> _mixers = new List<(TrackAsset, List<TimelineClip>, Playable)>();
 
         public PlayableAsset playableAsset { get; set; }
         public PlayableGraph playableGraph { get; private set; }
@@ -205,7 +205,7 @@ namespace UnityEngine.Playables
                 }
                 root.node.inputs.Add(mixer.node);
                 root.node.weights.Add(1);
-                _mixers.Add((track, mixer));
+                _mixers.Add((track, clips, mixer));
             }
         }
 
@@ -214,9 +214,8 @@ namespace UnityEngine.Playables
             if (!playableGraph.IsValid())
                 return;
             time += Time.deltaTime * playableGraph.GetRootPlayable(0).GetSpeed();
-            foreach (var (track, mixer) in _mixers)
+            foreach (var (track, clips, mixer) in _mixers)
             {
-                var clips = track.GetClips().ToList();
                 for (int i = 0; i < clips.Count; i++)
                 {
                     bool inside = time >= clips[i].start && time < clips[i].end;
