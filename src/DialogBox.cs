@@ -185,8 +185,6 @@ public class DialogBox : MonoBehaviour
 
     public void Update()
     {
-        // Space is read here, so calling TriggerInput from another Space handler in the same frame
-        // counts twice.
         if(_waitForInput && Input.GetKeyDown(KeyCode.Space))
         {
             TriggerInput();

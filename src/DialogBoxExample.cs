@@ -20,14 +20,6 @@ public class DialogBoxExample : MonoBehaviour
         this.StartCoroutine(this.OnStart());
     }
 
-    private void Update()
-    {
-        if (Input.GetKeyDown(KeyCode.Space))
-        {
-            this._dialogBox.TriggerInput();
-        }
-    }
-
     private IEnumerator OnStart()
     {
         yield return new WaitForSeconds(1f);

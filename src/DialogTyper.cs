@@ -51,8 +51,8 @@ public class DialogTyper : MonoBehaviour
         if (textUI == null)
             return null;
         // The full text is laid out first and hidden, so layout is final before any character
-        // appears.
-        this.textUI.text = text;
+        // appears. It is reversed as SetTextInstant would show it.
+        SetTextInstant(text);
         this.textUI.maxVisibleCharacters = 0;
 
         int currentlyVisibleCharacters = 0;

@@ -57,6 +57,10 @@ public class Stat : MonoBehaviour
     { 
       _nullify = value; 
       RecalculateFinalValue();
+      if (value)
+        onStatNullified?.Invoke();
+      else
+        onStatUnnullified?.Invoke();
     }
   }
 

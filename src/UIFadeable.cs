@@ -60,7 +60,7 @@ public class UIFadeable : MonoBehaviour
         }
         else
         {
-            // With a zero or negative time alpha is set at once and onShowComplete is not invoked.
+            // With a zero or negative time alpha is set at once and onShowComplete follows onShow.
             _canvasGroup.alpha = 1;
         }
 
@@ -68,6 +68,8 @@ public class UIFadeable : MonoBehaviour
         _canvasGroup.interactable = _canvasGroup.blocksRaycasts = true;
         isVisible = true;
         onShow.Invoke();
+        if (time <= 0f)
+            onShowComplete.Invoke();
     }
 
     /// <summary>
@@ -97,7 +99,7 @@ public class UIFadeable : MonoBehaviour
         }
         else
         {
-            // Instant hide still runs both completion callbacks, unlike an instant Show.
+            // Instant hide still runs both completion callbacks, as an instant Show does.
             _canvasGroup.alpha = 0;
             
             onComplete?.Invoke();

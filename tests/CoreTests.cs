@@ -27,8 +27,13 @@ public class CoreTests : SceneTest
         stat.baseValue = 12;
         Assert.Equal(20, stat.finalValue);
         Assert.Equal(3, increases.Last());
+        var nullified = new List<string>();
+        stat.onStatNullified.AddListener(() => nullified.Add("nullified " + stat.finalValue));
+        stat.onStatUnnullified.AddListener(() => nullified.Add("unnullified " + stat.finalValue));
         stat.nullify = true;
-        Assert.Equal(new[] { 15f, 17f, 20f, 0f }, changes);
+        stat.nullify = false;
+        Assert.Equal(new[] { 15f, 17f, 20f, 0f, 20f }, changes);
+        Assert.Equal(new[] { "nullified 0", "unnullified 20" }, nullified);
     }
 
     [Fact]

@@ -37,6 +37,9 @@ public class DialogTests : SceneTest
         typer.reverseText = true;
         typer.SetTextInstant("abc");
         Assert.Equal("cba", typer.textUI.text);
+        typer.SetText("abc");
+        Engine.Run(1);
+        Assert.Equal(("cba", "abc"), (typer.textUI.text, completed));
     }
 
     [Fact]
@@ -55,7 +58,7 @@ public class DialogTests : SceneTest
 
         box.TriggerInput();
         Engine.Run(1);
-        Assert.Equal((5, 0, 1f), (box.dialogTyper.textUI.maxVisibleCharacters, completed, canvasGroup.alpha));
+        Assert.Equal((5, 4, 0, 1f), (box.dialogTyper.textUI.maxVisibleCharacters, typeSound.oneShots.Count, completed, canvasGroup.alpha));
         Input.PressKey(KeyCode.Space);
         Engine.Step(0.02f);
         Assert.Equal(1, completed);
@@ -111,7 +114,7 @@ public class DialogTests : SceneTest
         string[] lines = output.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries);
         Assert.Equal(new[] { "Minion 1", "Minion 1", "Minion 2", "We can do stuff like talk without showing our names", "Minion 2" },
             lines.Select(l => l.Split(new[] { ':', '.' })[0]));
-        Assert.Equal(6, presses.Count);
+        Assert.Equal(2, presses.Count);
         Assert.Equal("shock", UnityEngine.Object.FindObjectOfType<Image>().sprite.name);
     }
 
@@ -183,6 +186,6 @@ public class DialogTests : SceneTest
 
         fadeable.Show(0);
         fadeable.Hide(0, () => events.Add("done"));
-        Assert.Equal(new[] { "show", "hide", "done", "hidden" }, events.Skip(4));
+        Assert.Equal(new[] { "show", "shown", "hide", "done", "hidden" }, events.Skip(4));
     }
 }

@@ -38,13 +38,15 @@ namespace DG.Tweening
         }
 
         /// <summary>
-        /// Jumps to the end value, then runs OnComplete.
+        /// Jumps to the end value, runs OnUpdate once there, then runs OnComplete.
         /// </summary>
         public void Complete()
         {
             if (!active)
                 return;
             Startup();
+            Apply(1);
+            onUpdate?.Invoke();
             Finish();
         }
 
