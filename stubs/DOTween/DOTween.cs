@@ -42,12 +42,8 @@ namespace DG.Tweening
         /// </summary>
         public void Complete()
         {
-            if (!active)
-                return;
-            Startup();
-            Apply(1);
-            onUpdate?.Invoke();
-            Finish();
+            if (active)
+                Update(float.PositiveInfinity);
         }
 
         internal void Update(float deltaTime)
@@ -58,7 +54,10 @@ namespace DG.Tweening
             Apply(ease == Ease.Linear ? t : 1 - (1 - t) * (1 - t));
             onUpdate?.Invoke();
             if (t >= 1 && active)
-                Finish();
+            {
+                active = false;
+                onComplete?.Invoke();
+            }
         }
 
         private void Startup()
@@ -69,13 +68,6 @@ namespace DG.Tweening
             float distance = ReadStart();
             if (speedBased)
                 duration = duration > 0 ? distance / duration : 0;
-        }
-
-        private void Finish()
-        {
-            Apply(1);
-            active = false;
-            onComplete?.Invoke();
         }
 
         /// <summary>
