@@ -59,6 +59,9 @@ namespace UnityEngine
 
         public void UnPause()
         {
+            // As in Unity, a destroyed source throws when it is used.
+            if (destroyed)
+                throw new MissingReferenceException(name);
             isPlaying = isPlaying || _paused;
             _paused = false;
         }

@@ -231,4 +231,14 @@ namespace UnityEngine
             Engine.StopCoroutines(this);
         }
     }
+
+    /// <summary>
+    /// Thrown when a destroyed object is used.
+    /// </summary>
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message)
+        {
+        }
+    }
 }
