@@ -171,8 +171,10 @@ public class AudioManager : MonoBehaviour
             _musicPlayer.Stop();
         }
         // Kills every music tween tagged with this manager, so an earlier fade cannot keep writing
-        // the volume after the change.
+        // the volume after the change; a killed fade-out leaves nothing to stop the old clip, so
+        // the cross-fade player is stopped here.
         DOTween.Kill(this);
+        _crossFadeMusicPlayer.Stop();
         if (crossFadeTime > 0.0f)
         {
             // The players are swapped so the old clip keeps playing on what becomes the cross-fade
@@ -218,6 +220,7 @@ public class AudioManager : MonoBehaviour
             _musicPlayer.Stop();
         }
         DOTween.Kill(this);
+        _crossFadeMusicPlayer.Stop();
         _musicPlayer.clip = music;
         _musicPlayer.volume = 0;
         DOTween.To(() => _musicPlayer.volume, value =>
@@ -323,7 +326,7 @@ public class AudioManager : MonoBehaviour
     {
         if (time > 0.0f)
         {
-            DOTween.To(() => _musicPlayer.volume, value =>
+            DOTween.To(() => baseMusicVolume, value =>
             {
                 baseMusicVolume = value;
                 UpdateMusicVolume();
@@ -409,9 +412,9 @@ public class AudioManager : MonoBehaviour
         while (_pausedChannels.Count > 0)
         {
             var channel = _pausedChannels.Dequeue();
-            // The null check covers channels destroyed while paused, whose source reference may no
-            // longer be valid.
-            channel.audioSource?.UnPause();
+            // Unity's null check covers channels destroyed while paused, whose source is then gone.
+            if (channel.audioSource != null)
+                channel.audioSource.UnPause();
         }
     }
     
@@ -460,9 +463,9 @@ public class AudioManager : MonoBehaviour
         {
             if (time > 0.0f)
             {
-                // The tween starts from the source's actual volume and writes it into the base
-                // volume, so with a multiplier below 1 the starting point is already scaled.
-                DOTween.To(() => audioSource.volume, value =>
+                // The tween starts from the base volume and writes it back, so the multiplier still
+                // applies throughout the fade.
+                DOTween.To(() => baseVolume, value =>
                 {
                     baseVolume = value;
                     UpdateCurrentVolume();

@@ -37,6 +37,15 @@ public class AudioTests : SceneTest
         _manager.ChangeMusic(_battle, 0.2f);
         Engine.Run(2);
         Assert.Equal(0.1f, second.volume);
+
+        _manager.ChangeMusic(_theme, 0.8f, 1);
+        Engine.Run(0.5f);
+        _manager.ChangeMusicWithFadein(_battle, 1);
+        Assert.False(second.isPlaying);
+        _manager.ChangeMusic(_theme, 0.8f, 1);
+        Engine.Run(0.5f);
+        _manager.ChangeMusic(_battle);
+        Assert.False(first.isPlaying);
     }
 
     [Fact]
@@ -91,6 +100,13 @@ public class AudioTests : SceneTest
         _manager.SetMusicVolumeToGameUnpause();
         Engine.Run(0.6f);
         Assert.Equal(1, _manager.pauseMenuVolumeMultiplier);
+
+        Time.timeScale = 1;
+        _manager.FadeVMusicVolume(0, 1);
+        sfx.FadeVolume(0, 1);
+        Engine.Step(0.02f);
+        Assert.InRange(_manager.musicPlayer.volume, 0.35f, 0.4f);
+        Assert.InRange(sfx.audioSource.volume, 0.2f, 0.25f);
     }
 
     [Fact]
@@ -108,7 +124,10 @@ public class AudioTests : SceneTest
         Assert.True(shot.audioSource == null);
         Assert.DoesNotContain(shot, _manager.channels);
 
+        var lost = _manager.CreateNewChannel(_battle, true);
         _manager.PauseAllChannels();
+        _manager.DestroyChannel(lost);
+        Engine.Step(0.02f);
         Assert.False(playing.audioSource.isPlaying);
         _manager.UnpauseAllChannels();
         Assert.Equal((true, false), (playing.audioSource.isPlaying, stopped.audioSource.isPlaying));
