@@ -9,6 +9,7 @@ using UnityEngine.Playables;
 public class DialogueMixerBehaviour : PlayableBehaviour
 {
     private bool _isPlaying;
+    private DialogueBehaviour _playingBehaviour;
     
     public override void ProcessFrame(Playable playable, FrameData info, object playerData)
     {
@@ -36,7 +37,7 @@ public class DialogueMixerBehaviour : PlayableBehaviour
                inputActive ++;
                 // A different clip taking over clears _isPlaying so the new line is sent this
                 // frame.
-                if (_isPlaying && behaviourActive != input)
+                if (_isPlaying && _playingBehaviour != input)
                 {
                     _isPlaying = false;
                 }
@@ -53,6 +54,7 @@ public class DialogueMixerBehaviour : PlayableBehaviour
             
             trackBinding.StopTimelineAndSetData(playableActive.GetDuration(), behaviourActive);
             trackBinding.SetSprite(behaviourActive.image);
+            _playingBehaviour = behaviourActive;
             _isPlaying = true;
         }
 

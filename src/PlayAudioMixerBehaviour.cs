@@ -8,6 +8,7 @@ using UnityEngine.Playables;
 public class PlayAudioMixerBehaviour : PlayableBehaviour
 {
     private bool _isPlaying;
+    private PlayAudioBehaviour _playingBehaviour;
     AudioSource trackBinding;
 
     public override void ProcessFrame(Playable playable, FrameData info, object playerData)
@@ -39,10 +40,10 @@ public class PlayAudioMixerBehaviour : PlayableBehaviour
         {
             // Volume is updated every frame: volume 0.8 at weight 0.5 gives 0.4.
             trackBinding.volume = behaviourActive.volume * weightActive;
-            // The clip starts once per entry; a different clip taking over does not restart
-            // playback.
-            if (!_isPlaying)
+            // The clip starts once per entry, and again when a different clip takes over.
+            if (!_isPlaying || _playingBehaviour != behaviourActive)
             {
+                _playingBehaviour = behaviourActive;
                 if (behaviourActive.clip)
                 {
                     trackBinding.clip = behaviourActive.clip;

@@ -40,6 +40,7 @@ public class TimelineTests : SceneTest
         var portrait = new Sprite();
         AddClip<DialogueClip>(track, 1, 2).template = new DialogueBehaviour { nameKey = "Minion", textKey = "Hi", image = portrait, fontSize = 30 };
         AddClip<DialogueClip>(track, 4, 1).template = new DialogueBehaviour { textKey = "Bye", waitForInput = false };
+        AddClip<DialogueClip>(track, 5.5, 0.5).template = new DialogueBehaviour { textKey = "Slow", waitForInput = false };
         _director.SetGenericBinding(track, controller);
         _director.Play();
 
@@ -59,6 +60,12 @@ public class TimelineTests : SceneTest
         Assert.True(_director.time > 4.1);
         Engine.Run(1);
         Assert.Equal(("", false), (box.dialogTyper.textUI.text, box.visible));
+
+        int typed = 0;
+        box.dialogTyper.onTextWriteComplete += _ => typed++;
+        _director.playableGraph.GetRootPlayable(0).SetSpeed(0.5);
+        Engine.Run(1.5f);
+        Assert.Equal(("Slow", 1), (box.dialogTyper.textUI.text, typed));
     }
 
     [Fact]
@@ -68,6 +75,7 @@ public class TimelineTests : SceneTest
         var track = _timeline.CreateTrack<PlayAudioTrack>();
         AddClip<PlayAudioClip>(track, 0.5, 1).template = new PlayAudioBehaviour { clip = Clip("Step", 5), volume = 0.8f };
         AddClip<PlayAudioClip>(track, 2, 1).template = new PlayAudioBehaviour { volume = 1 };
+        AddClip<PlayAudioClip>(track, 3, 1).template = new PlayAudioBehaviour { clip = Clip("Door", 5), volume = 0.5f };
         _director.SetGenericBinding(track, source);
         _director.Play();
 
@@ -78,6 +86,8 @@ public class TimelineTests : SceneTest
         source.Play();
         Engine.Run(0.6f);
         Assert.False(source.isPlaying);
+        Engine.Run(1);
+        Assert.Equal(("Door", true, 0.5f), (source.clip.name, source.isPlaying, source.volume));
     }
 
     [Fact]
