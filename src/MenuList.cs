@@ -129,6 +129,9 @@ public class MenuList : MonoBehaviour
             _items.Remove(item);
         }
         item.gameObject.SetActive(false);
+        // A removed last item that was selected passes the selection to the new last item.
+        if (_listIndex >= itemsCount)
+            listIndex = itemsCount - 1;
         RefreshItems();
     }
 
@@ -172,9 +175,9 @@ public class MenuList : MonoBehaviour
 
             for(int i = 0; i < _items.Count; i++)
             {
-                Mathf.Clamp(_listIndex, 0, _items.Count - maxVisibleItems);
+                int firstVisible = Mathf.Clamp(_listIndex - offset, 0, _items.Count - maxVisibleItems);
 
-                var visibility = i >= _listIndex - offset && i < _listIndex + viewings;
+                var visibility = i >= firstVisible && i < firstVisible + maxVisibleItems;
 
                 _items[i].gameObject.SetActive(visibility);
 

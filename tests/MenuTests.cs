@@ -113,6 +113,10 @@ public class MenuTests : SceneTest
         _list.DeselectAll();
         Assert.Equal(-1, _list.listIndex);
         Assert.DoesNotContain(items, i => i.selected);
+        _list.listIndex = 9;
+        _list.RemoveItem(items[9]);
+        _list.HandleDownInput(Input());
+        Assert.Equal(0, _list.listIndex);
     }
 
     [Fact]
