@@ -43,8 +43,8 @@ public class MonoDictionary
         {
             return default(Key);
         }
-        // A present tag without this type throws KeyNotFoundException.
-        return (Key)this.tagsDictionary[tag][typeof(Key)];
+        // A present tag without this type gives default, as a missing tag does.
+        return this.tagsDictionary[tag].TryGetValue(typeof(Key), out object value) ? (Key)value : default(Key);
     }
 
     public void AddOrCreateValue(System.Type key, object obj)

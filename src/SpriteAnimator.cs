@@ -43,6 +43,9 @@ public class SpriteAnimator : MonoBehaviour
             }
             // After the first pass, looping always restarts at frame 0, not at firstFrameIndex.
             _currentFrameIndex = 0;
+            // With no sprites the loop waits a frame's time, so it cannot spin without yielding.
+            if (sprites.Length == 0)
+                yield return timeToWait;
         }
     }
 }

@@ -143,6 +143,7 @@ public class CoreTests : SceneTest
         Assert.Null(properties.GetObjectOfType<Animator>());
         Assert.Null(properties.GetObjectsOfType<Animator>());
         Assert.Null(properties.GetObjectOfTypeWithTag<Ticker>("shield"));
+        Assert.Null(properties.GetObjectOfTypeWithTag<Stat>("weapon"));
 
         entity.onDestroy.AddListener(e => destroyed = e);
         UnityEngine.Object.Destroy(root);
@@ -222,6 +223,12 @@ public class CoreTests : SceneTest
             shown.Add(animator.spriteRenderer.sprite);
         }
         Assert.Equal(new[] { 1, 2, 0, 1 }, shown.Select(s => Array.IndexOf(animator.sprites, s)));
+
+        var empty = Inactive().AddComponent<SpriteAnimator>();
+        empty.playOnStart = true;
+        var start = new System.Threading.Thread(() => empty.gameObject.SetActive(true)) { IsBackground = true };
+        start.Start();
+        Assert.True(start.Join(2000));
     }
 
     [Fact]
