@@ -137,8 +137,11 @@ public class DialogBox : MonoBehaviour
             {
                 this.nameVisible = false;
                 // Text is cleared only after the fade out so the old name stays visible while
-                // fading. This needs the tween created by nameVisible above.
-                _dialogNameFadeTweener.OnComplete(() => this._nameBoxText.text = value);
+                // fading; without a fade from nameVisible above it is cleared at once.
+                if (_dialogNameFadeTweener != null)
+                    _dialogNameFadeTweener.OnComplete(() => this._nameBoxText.text = value);
+                else
+                    this._nameBoxText.text = value;
             }
         }
     }

@@ -34,11 +34,8 @@ public class UnityEventVector2 : UnityEvent<Vector2>
 {
 }
 
-/// <summary>
-/// Declared with Vector2, so handlers receive a Vector2 despite the name.
-/// </summary>
 [Serializable]
-public class UnityEventVector3 : UnityEvent<Vector2>
+public class UnityEventVector3 : UnityEvent<Vector3>
 {
 }
 
