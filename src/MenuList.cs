@@ -170,13 +170,11 @@ public class MenuList : MonoBehaviour
             else
             {
                 offset = 0;
-                viewings = maxVisibleItems;
             }
+            int firstVisible = Mathf.Clamp(_listIndex - offset, 0, _items.Count - maxVisibleItems);
 
             for(int i = 0; i < _items.Count; i++)
             {
-                int firstVisible = Mathf.Clamp(_listIndex - offset, 0, _items.Count - maxVisibleItems);
-
                 var visibility = i >= firstVisible && i < firstVisible + maxVisibleItems;
 
                 _items[i].gameObject.SetActive(visibility);
