@@ -75,17 +75,17 @@ public class EventMessenger : MonoBehaviour
     {
         if(events.ContainsKey(eventName))
         {
-            List<Action> onOffEvents = new List<Action>();
+            List<Action> oneOffEvents = new List<Action>();
             var collection = new CallbackCollection(events[eventName]);
             foreach(var singleCallback in collection.callbacks)
             {                
                 singleCallback.Value.callbackFunction.Invoke();
                 if(singleCallback.Value.isOneOff)
                 {
-                    onOffEvents.Add(singleCallback.Value.callbackFunction);
+                    oneOffEvents.Add(singleCallback.Value.callbackFunction);
                 }
             }
-            foreach(var callbackFunction in onOffEvents)
+            foreach(var callbackFunction in oneOffEvents)
             {
                 // A one-off already removed by its own callback is skipped, because Remove on a
                 // missing key does nothing.

@@ -62,22 +62,22 @@ public class MonoDictionary
 
     public void AddValuesThroughTag(EntityTag entityTag)
     {
-        Component[] obj = entityTag.GetComponents<Component>();
-        Dictionary<System.Type, object> tempDictionary = null;
+        Component[] components = entityTag.GetComponents<Component>();
+        Dictionary<System.Type, object> componentsByType = null;
         if (!this.tagsDictionary.ContainsKey(entityTag.key))
         {
-            tempDictionary = new Dictionary<System.Type, object>();
-            this.tagsDictionary.Add(entityTag.key, tempDictionary);
+            componentsByType = new Dictionary<System.Type, object>();
+            this.tagsDictionary.Add(entityTag.key, componentsByType);
         }
         else
         {
-            tempDictionary = this.tagsDictionary[entityTag.key];
+            componentsByType = this.tagsDictionary[entityTag.key];
         }
-        for (int i = 0; i < obj.Length; i++)
+        for (int i = 0; i < components.Length; i++)
         {
             // For repeated keys and types, the first registered component is kept.
-            if (!tempDictionary.ContainsKey(obj[i].GetType()))
-                tempDictionary.Add(obj[i].GetType(), obj[i]);
+            if (!componentsByType.ContainsKey(components[i].GetType()))
+                componentsByType.Add(components[i].GetType(), components[i]);
         }
     }
 }

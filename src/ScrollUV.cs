@@ -22,25 +22,25 @@ public class ScrollUV : MonoBehaviour
     private void FixedUpdate() {
         // Every entry in uvMotions is added to every material, so two entries of (0.1, 0) scroll
         // each material at 0.2 units per second.
-        for (var xIndex = 0; xIndex < uvMotions.Length; xIndex++)
+        for (var motionIndex = 0; motionIndex < uvMotions.Length; motionIndex++)
         {
-            for (var yIndex = 0; yIndex < _materials.Length; yIndex++)
+            for (var materialIndex = 0; materialIndex < _materials.Length; materialIndex++)
             {
                 // Materials that expose "TextureInsideMaskUV" scroll that vector instead of their
                 // main texture offset.
-                if (_materials[yIndex].HasProperty("TextureInsideMaskUV"))
+                if (_materials[materialIndex].HasProperty("TextureInsideMaskUV"))
                 {
-                    var motion = _materials[yIndex].GetVector("TextureInsideMaskUV");
-                    motion.x += uvMotions[xIndex].x * Time.deltaTime;
-                    motion.y += uvMotions[xIndex].y * Time.deltaTime;
-                    _materials[yIndex].SetVector("TextureInsideMaskUV", motion);
+                    var motion = _materials[materialIndex].GetVector("TextureInsideMaskUV");
+                    motion.x += uvMotions[motionIndex].x * Time.deltaTime;
+                    motion.y += uvMotions[motionIndex].y * Time.deltaTime;
+                    _materials[materialIndex].SetVector("TextureInsideMaskUV", motion);
                 } 
                 else
                 {
-                    var offset = _materials[yIndex].mainTextureOffset;
-                    offset.x += uvMotions[xIndex].x * Time.deltaTime;
-                    offset.y += uvMotions[xIndex].y * Time.deltaTime;
-                    _materials[yIndex].mainTextureOffset = offset;
+                    var offset = _materials[materialIndex].mainTextureOffset;
+                    offset.x += uvMotions[motionIndex].x * Time.deltaTime;
+                    offset.y += uvMotions[motionIndex].y * Time.deltaTime;
+                    _materials[materialIndex].mainTextureOffset = offset;
                 }
             }
         }
