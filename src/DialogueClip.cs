@@ -19,7 +19,6 @@ public class DialogueClip : PlayableAsset, ITimelineClipAsset
     public override Playable CreatePlayable(PlayableGraph graph, GameObject owner)
     {
         var playable = ScriptPlayable<DialogueBehaviour>.Create(graph, template);
-        DialogueBehaviour clone = playable.GetBehaviour();
         return playable;
     }
 }

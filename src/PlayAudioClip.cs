@@ -16,7 +16,6 @@ public class PlayAudioClip : PlayableAsset, ITimelineClipAsset
     public override Playable CreatePlayable(PlayableGraph graph, GameObject owner)
     {
         var playable = ScriptPlayable<PlayAudioBehaviour>.Create(graph, template);
-        PlayAudioBehaviour clone = playable.GetBehaviour();
         return playable;
     }
 }
