@@ -19,7 +19,7 @@ public class Entity : MonoBehaviour
     }
 
     /// <summary>
-    /// Initialize's this empty before anything can be done to it.
+    /// Initializes this entity before anything can be done to it.
     /// This will populate this entity's properties from this gameObject.
     /// </summary>
     public void Initialize()
@@ -37,8 +37,8 @@ public class Entity : MonoBehaviour
 
     private void PopulateFromGameObject(GameObject rootObject)
     {
-        // Includes all children's components, even inactive ones aren't, since
-        // GetComponentsInChildren skips inactive ones by default.
+        // Includes this object's components and its active children's; GetComponentsInChildren
+        // skips inactive children by default.
         Component[] components = rootObject.GetComponentsInChildren<Component>();
         foreach (Component component in components)
         {
