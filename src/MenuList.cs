@@ -158,14 +158,14 @@ public class MenuList : MonoBehaviour
         if(maxVisibleItems != -1)
         {
             int offset;
-            int viewings;
+            int itemsFromIndex;
 
             // Near the end the window is shifted up to stay full: with 10 items, a window of 4 and
-            // index 8, viewings is 2 and offset 2, showing items 6 to 9.
+            // index 8, itemsFromIndex is 2 and offset 2, showing items 6 to 9.
             if((_listIndex + maxVisibleItems) > _items.Count)
             {
-                viewings = (_items.Count - _listIndex);
-                offset = (maxVisibleItems - viewings);
+                itemsFromIndex = (_items.Count - _listIndex);
+                offset = (maxVisibleItems - itemsFromIndex);
             }
             else
             {
