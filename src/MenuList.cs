@@ -157,21 +157,9 @@ public class MenuList : MonoBehaviour
     {
         if(maxVisibleItems != -1)
         {
-            int offset;
-            int itemsFromIndex;
-
-            // Near the end the window is shifted up to stay full: with 10 items, a window of 4 and
-            // index 8, itemsFromIndex is 2 and offset 2, showing items 6 to 9.
-            if((_listIndex + maxVisibleItems) > _items.Count)
-            {
-                itemsFromIndex = (_items.Count - _listIndex);
-                offset = (maxVisibleItems - itemsFromIndex);
-            }
-            else
-            {
-                offset = 0;
-            }
-            int firstVisible = Mathf.Clamp(_listIndex - offset, 0, _items.Count - maxVisibleItems);
+            // The window starts at the selection and is shifted up near the end to stay full: with
+            // 10 items, a window of 4 and index 8, it shows items 6 to 9.
+            int firstVisible = Mathf.Clamp(_listIndex, 0, _items.Count - maxVisibleItems);
 
             for(int i = 0; i < _items.Count; i++)
             {
